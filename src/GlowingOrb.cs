@@ -130,7 +130,7 @@ public class GlowingOrb : MonoBehaviour
                 Camera.main.transform.position);
 
             // Unlock shape which should be unlocked by this orb.
-            other.transform.FindChild("Dial").GetComponent<Dial>().EnableButton(newShapeIndex, tempChange: false, ripple: true);
+            other.transform.FindChild("Dial").GetComponent<Dial>().EnableButton(newShapeIndex, false, true);
 
             // Save when new shape is unlocked.
             if (LevelManager.levelManager != null)
