@@ -174,8 +174,8 @@ public class LevelManager : MonoBehaviour
             Time.timeScale = 0f;
 
             player.GetComponent<PlayerScript>().enabled = false;
-            // AbilityLinker is enabled on both pause and unpause.
-            player.GetComponent<AbilityLinker>().enabled = true;
+            // The abilities go off with the player; their OnDisable hides the cooldown bar.
+            player.GetComponent<AbilityLinker>().enabled = false;
 
             if (musicPlayer != null)
             {
