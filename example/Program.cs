@@ -169,7 +169,8 @@ public static class Program
         if (sprite != null)
         {
             return sprite.enabled ? " | sprite " + (sprite.sprite == null ? "none" : sprite.sprite.name) + (sprite.flipX ? " flipped" : "")
-                + (sprite.color.a < 1 ? " alpha " + F(sprite.color.a) : "") : "";
+                + (sprite.color.a < 1 ? " alpha " + F(sprite.color.a) : "")
+                + (sprite.material.name != "Sprites-Default" ? " material " + sprite.material.name : "") : "";
         }
         Text text = c as Text;
         if (text != null)
