@@ -61,7 +61,7 @@ public class LevelManager : MonoBehaviour
 
         if (gamePaused && Input.GetKeyDown(KeyCode.R))
         {
-            LoadLevel("–Reload");
+            LoadLevel(SceneManager.GetActiveScene().name);
         }
 
         // pauseTimer starts at 2 and is reset to 0 on each toggle, so while paused it must climb
