@@ -6,10 +6,39 @@ public class MenuTests : GameTest
     [Fact]
     public void MenuOpensWithMusicAndEnglishTexts()
     {
-        Run("wait 0.1");
         string screen = Show();
         Assert.Contains("Scene Menu (0)", screen);
         Assert.Contains("Music (0, 0, 0) | audio Menu theme playing", screen);
         Assert.Contains("0: Text (0, 0, 0) | text \"New game\"", screen);
+    }
+
+    [Fact]
+    public void CzechToggleSwitchesTextsAndIsKeptAcrossARestart()
+    {
+        Run("click Czech");
+        Assert.Contains("text \"Nová hra\"", Show("New game"));
+        Restart();
+        Assert.Contains("text \"Nová hra\"", Show("New game"));
+        Assert.Contains("toggle on", Show("Czech"));
+        Run("click Czech");
+        Assert.Contains("text \"New game\"", Show("New game"));
+    }
+
+    [Fact]
+    public void FullscreenAndMuteFollowTheTogglesAndKeys()
+    {
+        Run("click Fullscreen", "click Mute");
+        Assert.True(Screen.fullScreen);
+        Assert.Equal(0f, AudioListener.volume);
+        Run("tap F11", "tap M");
+        Assert.False(Screen.fullScreen);
+        Assert.Equal(1f, AudioListener.volume);
+    }
+
+    [Fact]
+    public void QuitEndsTheRun()
+    {
+        Run("click Quit");
+        Assert.True(EngineHost.QuitRequested);
     }
 }
