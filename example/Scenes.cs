@@ -382,8 +382,8 @@ public static class Scenes
         pack.startNumberOfEnemies = 3;
         pack.enemyPrefab = packMember;
         pack.maxDistance = 2;
-        pack.canSeePlayerDistance = 5;
-        pack.canNotSeePlayerDistance = 7;
+        pack.canSeePlayerDistance = 7;
+        pack.canNotSeePlayerDistance = 9;
         pack.attackingDistance = 1;
         pack.Set("spotAttackDelay", 1f);
 
