@@ -86,7 +86,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 up { get { return new Vector3(0, 1, 0); } }
@@ -113,7 +112,6 @@ namespace UnityEngine
         }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator *(float d, Vector3 a) { return a * d; }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
@@ -233,7 +231,7 @@ namespace UnityEngine
 
     public struct Bounds
     {
-        public Vector3 center, size;
+        public Vector3 size;
     }
 
     public struct LayerMask
@@ -366,7 +364,6 @@ namespace UnityEngine
         public int layer;
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -459,7 +456,6 @@ namespace UnityEngine
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 
         /// <summary>
@@ -487,8 +483,6 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -702,7 +696,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
@@ -907,14 +900,13 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
+        Rect rect;
         /// <summary>Sized at 100 pixels a unit.</summary>
         public Bounds bounds { get { return new Bounds { size = new Vector3(rect.width / 100f, rect.height / 100f, 0.2f) }; } }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture.name };
+            return new Sprite { rect = rect, name = texture.name };
         }
     }
 
@@ -1072,7 +1064,7 @@ namespace UnityEngine
             get
             {
                 Vector3 size = sprite == null ? Vector3.zero : Vector3.Scale(sprite.bounds.size, transform.lossyScale);
-                return new Bounds { center = transform.position, size = size };
+                return new Bounds { size = size };
             }
         }
     }
@@ -1298,7 +1290,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
-        public Collider2D collider { get; internal set; }
     }
 
     /// <summary>
@@ -1553,10 +1544,10 @@ namespace UnityEngine
         static void Send(Tuple<Collider2D, Collider2D> pair, string message, bool collision)
         {
             Collider2D a = pair.Item1, b = pair.Item2;
-            Engine.SendToObject(a.gameObject, message, collision ? (object)new Collision2D { gameObject = b.gameObject, collider = b } : b);
+            Engine.SendToObject(a.gameObject, message, collision ? (object)new Collision2D { gameObject = b.gameObject } : b);
             if (a && b)
             {
-                Engine.SendToObject(b.gameObject, message, collision ? (object)new Collision2D { gameObject = a.gameObject, collider = a } : a);
+                Engine.SendToObject(b.gameObject, message, collision ? (object)new Collision2D { gameObject = a.gameObject } : a);
             }
         }
     }
