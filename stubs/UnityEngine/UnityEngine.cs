@@ -1534,18 +1534,22 @@ namespace UnityEngine
             foreach (var pair in current)
             {
                 string message = before.Contains(pair) ? stay : enter;
-                if (message != null && pair.Item1 && pair.Item2)
+                if (message != null)
                 {
                     Send(pair, message, collision);
                 }
             }
         }
 
+        /// <summary>Objects that a message removed or switched off get no more messages.</summary>
         static void Send(Tuple<Collider2D, Collider2D> pair, string message, bool collision)
         {
             Collider2D a = pair.Item1, b = pair.Item2;
-            Engine.SendToObject(a.gameObject, message, collision ? (object)new Collision2D { gameObject = b.gameObject } : b);
-            if (a && b)
+            if (a && b && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy)
+            {
+                Engine.SendToObject(a.gameObject, message, collision ? (object)new Collision2D { gameObject = b.gameObject } : b);
+            }
+            if (a && b && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy)
             {
                 Engine.SendToObject(b.gameObject, message, collision ? (object)new Collision2D { gameObject = a.gameObject } : a);
             }
