@@ -77,9 +77,10 @@ public class EnemyTests : GameTest
         Assert.True(Find("LightCatcher").transform.position.x < 45.5f);
         Run("wait 12");
         Assert.Null(Find("LightCatcher"));
-        Assert.Equal(3, Find("Glowing orb(Clone)").GetComponent<GlowingOrb>().GetType()
-            .GetField("newShapeIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-            .GetValue(Find("Glowing orb(Clone)").GetComponent<GlowingOrb>()));
+        Vector3 orb = Find("Glowing orb(Clone)").transform.position;
+        Place("Player", orb.x, orb.y);
+        Run("wait 0.1");
+        Assert.True(Dial.dialButtons[3].GetComponent<DialButton>().isShapeEnabled());
     }
 
     [Fact]
@@ -150,7 +151,7 @@ public class EnemyTests : GameTest
         Run("wait 0.1");
         ShootAt(member.transform.position.x, 0.4f);
         Run("wait 1");
-        Assert.Null(member ? member : null);
+        Assert.True(member == null);
     }
 
     [Fact]

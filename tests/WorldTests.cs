@@ -60,7 +60,7 @@ public class WorldTests : GameTest
         Assert.Contains(EngineHost.DrawnThisFrame, d => d.StartsWith("texture Ripple"));
         Run("wait 1.6");
         Assert.DoesNotContain(EngineHost.DrawnThisFrame, d => d.StartsWith("texture Ripple"));
-        Assert.Null(orb ? orb : null);
+        Assert.True(orb == null);
     }
 
     [Fact]
