@@ -1544,14 +1544,13 @@ namespace UnityEngine
         /// <summary>Objects that a message removed or switched off get no more messages.</summary>
         static void Send(Tuple<Collider2D, Collider2D> pair, string message, bool collision)
         {
-            Collider2D a = pair.Item1, b = pair.Item2;
-            if (a && b && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy)
+            foreach (Collider2D[] to in new[] { new[] { pair.Item1, pair.Item2 }, new[] { pair.Item2, pair.Item1 } })
             {
-                Engine.SendToObject(a.gameObject, message, collision ? (object)new Collision2D { gameObject = b.gameObject } : b);
-            }
-            if (a && b && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy)
-            {
-                Engine.SendToObject(b.gameObject, message, collision ? (object)new Collision2D { gameObject = a.gameObject } : a);
+                Collider2D self = to[0], other = to[1];
+                if (self && other && self.gameObject.activeInHierarchy && other.gameObject.activeInHierarchy)
+                {
+                    Engine.SendToObject(self.gameObject, message, collision ? (object)new Collision2D { gameObject = other.gameObject } : other);
+                }
             }
         }
     }
@@ -1636,22 +1635,20 @@ namespace UnityEngine
             return true;
         }
 
-        internal static void SendToObject(GameObject go, string name, object arg)
-        {
-            foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().Where(m => !m.destroyed).ToList())
-            {
-                Message(mb, name, arg, true);
-            }
-        }
-
-        internal static void SendMessage(GameObject go, string name, object arg, bool hasArg)
+        /// <summary>Calls the message on every behaviour of the object; reports whether any had it.</summary>
+        internal static bool SendToObject(GameObject go, string name, object arg, bool hasArg = true)
         {
             bool received = false;
             foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().Where(m => !m.destroyed).ToList())
             {
                 received |= Message(mb, name, arg, hasArg);
             }
-            if (!received)
+            return received;
+        }
+
+        internal static void SendMessage(GameObject go, string name, object arg, bool hasArg)
+        {
+            if (!SendToObject(go, name, arg, hasArg))
             {
                 Debug.LogError("SendMessage " + name + " has no receiver!");
             }
@@ -1938,9 +1935,10 @@ namespace UnityEngine
             }
         }
 
-        static void DoClicks()
+        /// <summary>Clicks the queued UI Buttons and Toggles; returns the caption left for GUI.Button.</summary>
+        static string DoClicks()
         {
-            clickedCaption = null;
+            string caption = null;
             foreach (string name in clicks.ToList())
             {
                 GameObject go = GameObject.Find(name);
@@ -1956,10 +1954,11 @@ namespace UnityEngine
                 }
                 else
                 {
-                    clickedCaption = name;
+                    caption = name;
                 }
             }
             clicks.Clear();
+            return caption;
         }
 
         internal static void Step()
@@ -1982,12 +1981,7 @@ namespace UnityEngine
                 Time.deltaTime = frameDelta;
             }
 
-            string caption = null;
-            if (clicks.Count > 0)
-            {
-                DoClicks();
-                caption = clickedCaption;
-            }
+            string caption = DoClicks();
             Call("Update");
 
             foreach (Invocation i in invokes.Where(i => i.due <= Time.time).ToList())
