@@ -18,8 +18,6 @@ public class MusicPlayer : MonoBehaviour {
 
     void Awake()
     {
-        AudioListener.volume = globalVolume;
-
         if (instance != null)
         {
             Destroy(gameObject);
@@ -28,6 +26,7 @@ public class MusicPlayer : MonoBehaviour {
         {
             instance = this;
             GameObject.DontDestroyOnLoad(gameObject);
+            AudioListener.volume = globalVolume;
 
             music = GetComponent<AudioSource>();
             music.clip = menuClip;

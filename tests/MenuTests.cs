@@ -30,6 +30,10 @@ public class MenuTests : GameTest
         Run("click Fullscreen", "click Mute");
         Assert.True(Screen.fullScreen);
         Assert.Equal(0f, AudioListener.volume);
+        NewGame();
+        Run("tap Escape", "wait 1", "tap Escape", "wait 0.1");
+        Assert.Equal(0f, AudioListener.volume);
+        Assert.Contains("toggle on", Show("Mute"));
         Run("tap F11", "tap M");
         Assert.False(Screen.fullScreen);
         Assert.Equal(1f, AudioListener.volume);
