@@ -300,7 +300,7 @@ public class LevelManager : MonoBehaviour
     public void LoadGame(Scene scene = default(Scene), LoadSceneMode loadSceneMode = LoadSceneMode.Single)
     {
         // Unhooked so the continued scene's load doesn't save over the progress about to be
-        // restored; re-hooked at the end of LoadGameCO.
+        // restored; re-hooked in LoadGameCO once that scene has loaded.
         SceneManager.sceneLoaded -= SaveGame;
         // A level of 0 (nothing saved) loads build index 0.
         SceneManager.LoadScene(PlayerPrefs.GetInt(levelKey));
@@ -314,7 +314,15 @@ public class LevelManager : MonoBehaviour
         // Wait until the next frame cycle so player lookups run against the newly loaded scene.
         yield return new WaitUntil(() => isActiveAndEnabled);
 
+        SceneManager.sceneLoaded += SaveGame;
+
         GameObject player = GameObject.FindWithTag("Player");
+
+        // Nothing saved loads the menu, which has no player.
+        if (player == null)
+        {
+            yield break;
+        }
 
         PlayerScript playerScript = player.GetComponent<PlayerScript>();
         playerScript.SwitchLights(false, false, 1f);
@@ -375,8 +383,6 @@ public class LevelManager : MonoBehaviour
         // Adds the difference, e.g. saved 5 with 2 present adds 3; a negative difference removes
         // lights.
         playerScript.AddRemoveLight(PlayerPrefs.GetInt(lightCountKey) - playerScript.lightCount);
-
-        SceneManager.sceneLoaded += SaveGame;
     }
 
     IEnumerator SaveGameCO()

@@ -51,6 +51,9 @@ public class LevelTests : GameTest
     [Fact]
     public void LevelLoadCheckpointAndUnlockSave()
     {
+        // Continue with nothing saved goes back to the menu and leaves saving on.
+        Run("click Continue", "wait 1");
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         NewGame();
         Assert.Equal(2, PlayerPrefs.GetInt(LevelManager.levelKey));
         Assert.Equal(1, PlayerPrefs.GetInt("EnabledDialButton0"));
