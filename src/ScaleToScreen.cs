@@ -69,17 +69,15 @@ public class ScaleToScreen : MonoBehaviour
 
         if (keepAspect)
         {
-            Vector2 aspectRatio = new Vector2(width / height, height / width);
-
             if (worldScreenWidth / width > worldScreenHeight / height)
             {
                 xy.x = worldScreenWidth / width;
-                xy.y = xy.x * aspectRatio.y;
+                xy.y = xy.x;
             }
             else
             {
                 xy.y = worldScreenHeight / height;
-                xy.x = xy.y * aspectRatio.x;
+                xy.x = xy.y;
             }
         }
         else

@@ -109,7 +109,7 @@ public class WorldTests : GameTest
         Assert.Null(Find("Brick(Clone)"));
 
         NewGame();
-        Assert.Equal(new Vector3(1.98f, 1.11f, 1), Find("Background").transform.localScale, new Vector3Comparer());
+        Assert.Equal(new Vector3(1.11f, 1.11f, 1), Find("Background").transform.localScale, new Vector3Comparer());
         Assert.Equal(1.5f, Find("Sparkles").GetComponent<ParticleSystem>().startSize);
         Assert.Equal(1.5f, Find("Sparkle").GetComponent<ParticleSystem>().shape.radius);
         Assert.NotNull(Find("Text smoke").GetComponent<SpriteRenderer>());
