@@ -6,6 +6,8 @@ public class MenuTests : GameTest
     [Fact]
     public void MenuOpensWithMusicAndEnglishTexts()
     {
+        // MusicPlayer starts each scene's track after a 3 s gap.
+        Run("wait 3");
         string screen = Show();
         Assert.Contains("Scene Menu (0)", screen);
         Assert.Contains("Music (0, 0, 0) | audio Menu theme playing", screen);

@@ -456,8 +456,6 @@ namespace UnityEngine
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-
         /// <summary>
         /// Searches this object and its children depth first; inactive children are skipped unless
         /// the object searched from is itself inactive.
@@ -546,9 +544,7 @@ namespace UnityEngine
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal IEnumerator routine;
         internal MonoBehaviour owner;
@@ -612,13 +608,13 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitUntil : YieldInstruction
+    public sealed class WaitUntil
     {
         internal Func<bool> predicate;
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
@@ -758,7 +754,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        Escape, R, P, Q, M, F11, Alpha1, Alpha2, Alpha3, Alpha4, KeypadPlus, KeypadMinus, Mouse0, Mouse1
+        Escape, R, P, Q, M, F11, Alpha1, Alpha2, Alpha3, Alpha4, KeypadPlus, KeypadMinus
     }
 
     public static class Input
@@ -929,11 +925,9 @@ namespace UnityEngine
     public class Material : Object
     {
         internal readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        public Shader shader { get; private set; }
-        public Material(Shader shader) { this.shader = shader; name = shader.name; }
+        public Material(Shader shader) { name = shader.name; }
         public Material(Material source)
         {
-            shader = source.shader;
             name = source.name;
             floats = new Dictionary<string, float>(source.floats);
         }
@@ -1098,13 +1092,16 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
-        public bool isPlaying { get; private set; }
         public bool paused { get; private set; }
+        bool playing;
+        int startFrame;
 
-        public void Play() { isPlaying = true; paused = false; }
-        public void PlayDelayed(float delay) { Play(); }
-        public void Stop() { isPlaying = false; paused = false; }
-        public void Pause() { isPlaying = false; paused = true; }
+        public bool isPlaying { get { return playing && Engine.frame >= startFrame; } }
+        public void Play() { playing = true; paused = false; startFrame = 0; }
+        /// <summary>Starts playing once the delay has passed in frames of unscaled time; Stop before then cancels it.</summary>
+        public void PlayDelayed(float delay) { Play(); startFrame = Engine.frame + (int)Math.Round(delay * 60); }
+        public void Stop() { playing = false; paused = false; }
+        public void Pause() { playing = false; paused = true; }
 
         /// <summary>Plays on a temporary object that is removed after the clip's length.</summary>
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
