@@ -224,7 +224,6 @@ public static class Scenes
         player.Add<Animator>();
         player.Add<Rigidbody2D>();
         player.Box(1, 1);
-        player.Circle(0.5f);
         PlayerScript script = player.Add<PlayerScript>();
         script.groundCheck = groundCheck.transform;
         script.groundCheckRadius = 0.1f;
@@ -384,7 +383,7 @@ public static class Scenes
         pack.maxDistance = 2;
         pack.canSeePlayerDistance = 7;
         pack.canNotSeePlayerDistance = 9;
-        pack.attackingDistance = 1;
+        pack.attackingDistance = 1.5f;
         pack.Set("spotAttackDelay", 1f);
 
         GameObject water = Obj("Water", 39, -0.5f);
@@ -452,6 +451,7 @@ public static class Scenes
     {
         PlayerRig(0, 0.5f);
         Ground("Ground", -20, 100, 0, -1);
+        Checkpoint("Checkpoint", 20);
         GameObject cam = Camera.main.gameObject;
         cam.Add<CameraController>();
         cam.Add<FluentCameraController>().enabled = false;

@@ -130,7 +130,13 @@ public class EnemyTests : GameTest
         Assert.Equal(3, members.Length);
         Assert.All(members, m => Assert.Equal(new Vector3(30, 0.5f, 0), m.GetComponent<PersonInGroupAI>().centralPoint));
 
-        Place("Player", 24.5f, 0.5f);
+        // Back at checkpoint (2) after a death, the player stands at z -1, level with the checkpoints.
+        Place("Player", 24, 0.5f);
+        Run("wait 0.1");
+        Place("Player", 19, 0.5f);
+        Player.HarmPlayer(1);
+        Run("wait 2.1");
+        Assert.Equal(-1f, Player.transform.position.z);
         Run("wait 2");
         Assert.All(members, m => Assert.Equal(PersonInGroupAI.AI_State.ClosingToTorget, m.GetComponent<PersonInGroupAI>().actualState));
         Run("wait 3");

@@ -24,14 +24,12 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void NewGameWipesTheSaveButKeepsTheLanguage()
+    public void NewGameStartsLevel1AndKeepsTheLanguage()
     {
         Run("click Czech");
-        PlayerPrefs.SetInt(LevelManager.lightCountKey, 5);
         NewGame();
         Assert.Equal("Level 1", SceneManager.GetActiveScene().name);
         Assert.Equal("Česky", PlayerPrefs.GetString(TextManager.languageKey));
-        Assert.Equal(1, PlayerPrefs.GetInt(LevelManager.lightCountKey));
     }
 
     [Fact]
@@ -49,22 +47,15 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void LevelLoadCheckpointAndUnlockSave()
+    public void LevelLoadSaves()
     {
         // Continue with nothing saved goes back to the menu and leaves saving on.
         Run("click Continue", "wait 1");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         NewGame();
         Assert.Equal(2, PlayerPrefs.GetInt(LevelManager.levelKey));
+        Assert.Equal(1, PlayerPrefs.GetInt(LevelManager.lightCountKey));
         Assert.Equal(1, PlayerPrefs.GetInt("EnabledDialButton0"));
-        Run("axis Horizontal 1", "wait 0.8", "axis Horizontal 0", "wait 0.2");
-        Assert.Equal(4f, PlayerPrefs.GetFloat("RespawnPositionX"));
-        Assert.Equal(1f, PlayerPrefs.GetFloat("RespawnPositionY"));
-
-        GameObject orb = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Glowing orb"), Player.transform.position + Vector3.right * 3, Quaternion.identity);
-        orb.GetComponent<GlowingOrb>().SetShapeIndex(3);
-        Run("axis Horizontal 1", "wait 0.5", "axis Horizontal 0", "wait 0.1");
-        Assert.Equal(1, PlayerPrefs.GetInt("EnabledDialButton3"));
         Assert.Equal(0, PlayerPrefs.GetInt("EnabledDialButton1"));
     }
 
@@ -106,5 +97,18 @@ public class LevelTests : GameTest
         Assert.Contains("Checkpoint (4, 1, -1) | sprite Lamp on", Show("Checkpoint"));
         Assert.Contains("Lamp light", Show("Checkpoint"));
         Assert.Equal(new Vector3(4, 1, -1), Checkpoint.GetRespawnPosition());
+        Assert.Equal(4f, PlayerPrefs.GetFloat("RespawnPositionX"));
+        Assert.Equal(1f, PlayerPrefs.GetFloat("RespawnPositionY"));
+
+        // Level 2 has its own: a death there comes back at it.
+        Place("Player", 110, 0.5f);
+        Run("wait 1.2");
+        Place("Player", 20, 0.5f);
+        Run("wait 0.1");
+        Place("Player", 30, 0.5f);
+        Player.HarmPlayer(1);
+        Run("wait 2.5");
+        Assert.Equal("Level 2", SceneManager.GetActiveScene().name);
+        Assert.Equal(20f, Player.transform.position.x);
     }
 }

@@ -117,25 +117,19 @@ public class PlayerTests : GameTest
     {
         Run("tap Alpha2", "wait 0.1");
         Assert.Equal(7f, Player.moveSpeed);
-        // The checkpoint at x 4 is in the way: the blink fails, with no cooldown.
-        Run("mouse " + ScreenX(20) + " 540", "tap Fire1");
+        // The ground and the checkpoint at x 4 crowd the spot: the blink fails, with no cooldown.
+        Vector3 crowded = Camera.main.WorldToScreenPoint(new Vector3(3.4f, 0, 0));
+        Run("mouse " + crowded.x + " " + crowded.y, "tap Fire1");
         Assert.Equal(0f, Player.transform.position.x, 2);
-        Bolts(0, 0);
+        Assert.Empty(Player.GetComponentsInChildren<LightningBolt>());
         Run("mouse " + ScreenX(-20) + " 540", "tap Fire1");
         Assert.Equal(-3.5f, Player.transform.position.x, 2);
-        Bolts(3, 0.9f);
-        Run("wait 0.5");
-        Bolts(0, 0);
-    }
-
-    static void Bolts(int count, float alpha)
-    {
+        Run("wait 0.1");
         LightningBolt[] bolts = Player.GetComponentsInChildren<LightningBolt>();
-        Assert.Equal(count, bolts.Length);
-        foreach (LightningBolt bolt in bolts)
-        {
-            Assert.All(bolt.GetComponentsInChildren<SpriteRenderer>(), s => Assert.True(s.color.a >= alpha));
-        }
+        Assert.Equal(3, bolts.Length);
+        Assert.All(bolts.SelectMany(b => b.GetComponentsInChildren<SpriteRenderer>()), s => Assert.InRange(s.color.a, 0.5f, 0.8f));
+        Run("wait 0.5");
+        Assert.Empty(Player.GetComponentsInChildren<LightningBolt>());
     }
 
     [Fact]
@@ -146,6 +140,11 @@ public class PlayerTests : GameTest
         Assert.Equal(new Vector3(1.5f, 1.5f, 1), Player.transform.localScale);
         Assert.Equal(4f, Player.moveSpeed);
         Assert.Equal(2, Player.maxHealth);
+        Place("Player", 12, 1);
+        Run("wait 0.1");
+        // One touch of the spikes costs one of the two.
+        Assert.Equal(1, Player.healthCount);
+        Place("Player", 14.5f, 2);
         Run("tap Fire1", "wait 0.5");
         Assert.Null(Find("Rock"));
         Assert.Equal("player_stomp", EngineHost.AnimatorState(Player.GetComponent<Animator>()));

@@ -57,7 +57,7 @@ public class WorldTests : GameTest
         Run("axis Horizontal 1", "wait 0.5", "axis Horizontal 0");
         Assert.True(Dial.dialButtons[2].GetComponent<DialButton>().isShapeEnabled());
         Assert.Equal(1, PlayerPrefs.GetInt("EnabledDialButton2"));
-        Assert.Contains(EngineHost.DrawnThisFrame, d => d.StartsWith("texture Ripple"));
+        Assert.Single(EngineHost.DrawnThisFrame, d => d.StartsWith("texture Ripple"));
         Run("wait 1.6");
         Assert.DoesNotContain(EngineHost.DrawnThisFrame, d => d.StartsWith("texture Ripple"));
         Assert.True(orb == null);
