@@ -397,11 +397,12 @@ public static class Scenes
         LightCatcher lightCatcher = catcher.Add<LightCatcher>();
         lightCatcher.interestTime = 20;
         lightCatcher.alertSound = lightCatcher.attackSound = lightCatcher.drowningSound = effectClip;
-        GameObject interest = Obj("ProjectileIntrest", -7, 0, catcher.transform);
+        // A line 4 units up, over the dry ground in front of the LightCatcher and part of the pool.
+        GameObject interest = Obj("ProjectileIntrest", -4, 0, catcher.transform);
         interest.Add<EdgeCollider2D>().isTrigger = true;
         ProjectileIntrest intrest = interest.Add<ProjectileIntrest>();
-        intrest.from = new Vector2(0, 4);
-        intrest.to = new Vector2(0, 7);
+        intrest.from = new Vector2(-3, 4);
+        intrest.to = new Vector2(3, 4);
         Obj("Glowing orb position", -12, 0.5f, catcher.transform);
 
         GameObject shagra = Enemy("Shagra", 52, 0.5f, "Shagra");

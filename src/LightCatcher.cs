@@ -236,9 +236,7 @@ public class LightCatcher : MonoBehaviour
 
 		if (distance > 0.2f)
 		{
-			// The enemy always walks toward negative x, so it only gets home if its start lies to
-			// the left of where it is.
-			transform.position -= new Vector3(0.4f * Time.deltaTime, 0, 0);
+			transform.position += new Vector3(Mathf.Sign(startPosition.x - transform.position.x) * 0.4f * Time.deltaTime, 0, 0);
 		}
 		else
 		{

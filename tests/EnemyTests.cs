@@ -63,19 +63,23 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
-    public void LightCatcherAlertsFollowsAShotsLightDrownsAndLeavesShapeThree()
+    public void LightCatcherAlertsFollowsAShotsLightReturnsDrownsAndLeavesShapeThree()
     {
         Place("Player", 40, 3);
         Run("wait 0.3");
         Assert.Equal("LightCatcher_alert", State("LightCatcher"));
-        Place("Player", 36, 3);
-        Run("wait 0.3");
-        ShootAt(40, 8);
+        // This shot crosses the interest line over the dry ground, at x 44.
+        ShootAt(46, 5);
         Run("wait 1.2");
         Assert.Equal("LightCatcher_goForward", State("LightCatcher"));
-        Run("wait 3");
-        Assert.True(Find("LightCatcher").transform.position.x < 45.5f);
-        Run("wait 12");
+        Run("wait 8");
+        Assert.InRange(Find("LightCatcher").transform.position.x, 43.5f, 44.5f);
+        Run("wait 17");
+        Assert.InRange(Find("LightCatcher").transform.position.x, 45.7f, 46.3f);
+
+        // This one crosses it over the pool.
+        ShootAt(40, 8);
+        Run("wait 15");
         Assert.Null(Find("LightCatcher"));
         Vector3 orb = Find("Glowing orb(Clone)").transform.position;
         Place("Player", orb.x, orb.y);
