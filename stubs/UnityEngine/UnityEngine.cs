@@ -456,6 +456,7 @@ namespace UnityEngine
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
+
         /// <summary>
         /// Searches this object and its children depth first; inactive children are skipped unless
         /// the object searched from is itself inactive.
