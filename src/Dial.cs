@@ -228,9 +228,9 @@ public class Dial : MonoBehaviour {
         mousePosition.x = mousePosition.x - screenPosition.x;
         mousePosition.y = mousePosition.y - screenPosition.y;
 
-        // Angle from the dial's screen center to the mouse; rotating by it brings the button
-        // pointing at the mouse toward the top of the ring.
-        float angle = Mathf.Atan2(mousePosition.y, mousePosition.x) * Mathf.Rad2Deg;
+        // Angle of the mouse clockwise from straight up, as the buttons are laid out; rotating by
+        // it brings the button pointing at the mouse to the top of the ring.
+        float angle = Mathf.Atan2(mousePosition.x, mousePosition.y) * Mathf.Rad2Deg;
         gameObject.transform.rotation = Quaternion.Euler(new Vector3(0, 0, angle));
     }
 

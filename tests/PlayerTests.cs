@@ -96,7 +96,8 @@ public class PlayerTests : GameTest
     {
         Dial dial = Find("Player").transform.Find("Dial").GetComponent<Dial>();
         dial.EnableButton(1);
-        Run("press Q", "mouse " + ScreenX(0) + " 1000", "wait 0.1");
+        // The mouse straight right of the dial turns shape 1, on the right, to the top.
+        Run("press Q", "mouse " + ScreenX(3) + " 540", "wait 0.1");
         string shown = Show("Dial");
         Assert.Contains("Dial button(Clone) (0, 3.5, -5) | sprite Dial hover", shown.Replace("(-0,", "(0,"));
         Assert.Contains("material Sprites/GrayScale", shown);
@@ -104,8 +105,8 @@ public class PlayerTests : GameTest
         Assert.NotNull(Ability<SpeedCharacter>());
         Assert.Null(Find("Dial"));
 
-        // Locked shape 2 on top: the dial closes and nothing changes.
-        Run("press Q", "mouse 0 540", "wait 0.1", "release Q", "wait 0.1");
+        // Locked shape 2, below, on top: the dial closes and nothing changes.
+        Run("press Q", "mouse " + ScreenX(0) + " 0", "wait 0.1", "release Q", "wait 0.1");
         Assert.NotNull(Ability<SpeedCharacter>());
 
         Run("tap Alpha3", "wait 0.1");
