@@ -103,6 +103,8 @@ public class GroupEnemyAI : MonoBehaviour {
 				enemies[i].GetComponent<PersonInGroupAI>().actualState=PersonInGroupAI.AI_State.Idle;
 			}
 		}
+		spotAttackTimer=0;
+		spotAttackTimerActive=false;
 	}
 
 	public void KillThisEnemy(int numEmeny,float time){

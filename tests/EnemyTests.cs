@@ -134,10 +134,15 @@ public class EnemyTests : GameTest
         Assert.Equal(3, members.Length);
         Assert.All(members, m => Assert.Equal(new Vector3(30, 0.5f, 0), m.GetComponent<PersonInGroupAI>().centralPoint));
 
-        // Back at checkpoint (2) after a death, the player stands at z -1, level with the checkpoints.
+        // Spotted from checkpoint (2), then out of every member's sight before the 1 s delay ends:
+        // the pack stays idle.
         Place("Player", 24, 0.5f);
-        Run("wait 0.1");
+        Run("wait 0.5");
         Place("Player", 19, 0.5f);
+        Run("wait 1");
+        Assert.All(members, m => Assert.Equal(PersonInGroupAI.AI_State.Idle, m.GetComponent<PersonInGroupAI>().actualState));
+
+        // Back at checkpoint (2) after a death, the player stands at z -1, level with the checkpoints.
         Player.HarmPlayer(1);
         Run("wait 2.1");
         Assert.Equal(-1f, Player.transform.position.z);
