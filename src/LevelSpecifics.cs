@@ -53,13 +53,15 @@ public class LevelSpecifics : MonoBehaviour
         yield return new WaitUntil(() => levelHasPlayer == false || dial.hasStarted);
 
         // The scene name must exactly match a class name, e.g. scene "Intro" uses class Intro.
-        currentLevelSetup = (LevelSetup)gameObject.AddComponent(System.Type.GetType(sceneName)); //magic...
-
-        currentLevelSetup.SetText(levelText);
+        System.Type setupType = System.Type.GetType(sceneName);
+        currentLevelSetup = setupType == null ? null : (LevelSetup)gameObject.AddComponent(setupType); //magic...
 
         if (currentLevelSetup == null)
         {
             Debug.LogWarningFormat("Scene <color=green>{0}</color> uses LevelSpecifics script, but hasn't actually set anything in it.\n Create a script called <color=blue>{0}.cs</color>.", sceneName);
+            yield break;
         }
+
+        currentLevelSetup.SetText(levelText);
     }
 }

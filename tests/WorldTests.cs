@@ -1,6 +1,8 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class WorldTests : GameTest
@@ -83,6 +85,19 @@ public class WorldTests : GameTest
         Assert.Null(Find("Reflection"));
         Run("wait 75");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+
+        // LevelSpecifics in a scene that no set-up class is named after only warns.
+        NewGame();
+        GameObject specifics = new GameObject("LevelSpecifics");
+        specifics.SetActive(false);
+        specifics.AddComponent<LevelSpecifics>().levelText = new GameObject("Level text").AddComponent<Text>();
+        TextWriter console = System.Console.Out;
+        StringWriter log = new StringWriter();
+        System.Console.SetOut(log);
+        specifics.SetActive(true);
+        Run("wait 0.1");
+        System.Console.SetOut(console);
+        Assert.Contains("Scene <color=green>Level 1</color> uses LevelSpecifics script", log.ToString());
     }
 
     [Fact]
