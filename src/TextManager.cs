@@ -47,7 +47,8 @@ public class TextManager : MonoBehaviour
 
     /// <summary>
     /// There has to be only instance of TextManager class in whole game. This method also
-    /// initialize static instance of this class to itself.
+    /// initialize static instance of this class to itself and setups event which is watching
+    /// whenever new level scene is loaded so all texts from the new level can be immidiately loaded.
     /// </summary>
     private void Awake()
     {
@@ -61,12 +62,18 @@ public class TextManager : MonoBehaviour
         else
         {
             textManager = this;
+            // Setup event; the first scene's load event comes after Awake and before Start.
+            SceneManager.sceneLoaded += OnSceneLoaded;
         }
     }
 
+    private void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
     /// <summary>
-    /// Setups event which is watching whenever new level scene is loaded so all texts
-    /// from the new level can be immidiately loaded.
+    /// Loads the saved language.
     /// </summary>
     private void Start()
     {
@@ -92,9 +99,6 @@ public class TextManager : MonoBehaviour
         {
             Language = Languages.English;
         }
-
-        // Setup event.
-        SceneManager.sceneLoaded += OnSceneLoaded;
     }
 
     /// <summary>

@@ -12,6 +12,10 @@ public class MenuTests : GameTest
         Assert.Contains("Scene Menu (0)", screen);
         Assert.Contains("Music (0, 0, 0) | audio Menu theme playing", screen);
         Assert.Contains("0: Text (0, 0, 0) | text \"New game\"", screen);
+
+        // The texts of the scene the game opened on are at hand for the next text.
+        TextManager.textManager.LoadNextText(Find("0: Text").GetComponent<UnityEngine.UI.Text>());
+        Assert.Contains("1: Text (0, 0, 0) | text \"Continue\"", Show("New game"));
     }
 
     [Fact]
