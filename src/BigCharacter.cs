@@ -49,8 +49,8 @@ public class BigCharacter : VirtualAbilities
 
         // creates a newscale and scales the player
         Vector3 newScale = new Vector3(saved_scale.x * shrinking_coeficient, saved_scale.y * shrinking_coeficient, saved_scale.z);
-        // Grows upward. With localScale.y going from 1 to 1.5, the body shifts up by 1.5 / 2 =
-        // 0.75.
+        // Grows upward. With localScale.y going from 1 to 1.5, the body shifts up by (1.5 - 1) / 2 =
+        // 0.25.
         ScaleOnlyThis(newScale, Vector3.up);
 
         // sets player speed

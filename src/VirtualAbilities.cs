@@ -41,7 +41,7 @@ public class VirtualAbilities : MonoBehaviour
 		// place.
 		direction.Normalize();
 
-		Vector3 offset = Vector3.Scale(newScale, direction) / 2.0f;
+		Vector3 offset = direction * Mathf.Abs(Vector3.Dot(newScale - transform.localScale, direction)) / 2.0f;
 
 		transform.position += offset;
 

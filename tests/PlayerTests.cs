@@ -160,6 +160,10 @@ public class PlayerTests : GameTest
         Assert.NotNull(Find("Shield(Clone)"));
         Run("wait 0.6");
         Assert.Null(Find("Shield(Clone)"));
+
+        // Back to the base shape, the body grows up by half the change and stands on the ground.
+        Run("tap Alpha1");
+        Assert.InRange(Player.transform.position.y, 0.49f, 0.51f);
     }
 
     [Fact]
