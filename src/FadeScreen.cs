@@ -50,10 +50,7 @@ public class FadeScreen : MonoBehaviour
         {
             Destroy(fadeScreen);
         }
-        else
-        {
-            fadeScreen = this;
-        }
+        fadeScreen = this;
     }
 
     /// <summary>
@@ -190,7 +187,6 @@ public class FadeScreen : MonoBehaviour
                 if (fadeOutDone || fadeOutAndIn)
                 {
                     fadeOut = false;
-                    fadeOutDone = false;
                     setAlpha = true;
 
                     if (fadeOutDone)
@@ -198,6 +194,7 @@ public class FadeScreen : MonoBehaviour
                         alpha = 0;
                         fadeSpeed = 0.1f;
                     }
+                    fadeOutDone = false;
 
                     if (fadeOutAndIn)
                     {

@@ -63,6 +63,8 @@ public class LevelTests : GameTest
     public void PauseStopsTimeMusicPlayerAndAbilitiesUntilPAgain()
     {
         NewGame();
+        // A second FadeScreen takes over from the camera's, which it destroys.
+        new GameObject("Second fade").AddComponent<FadeScreen>();
         Run("tap P", "wait 4");
         Assert.Equal(0f, Time.timeScale);
         Assert.False(Player.enabled);
