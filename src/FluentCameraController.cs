@@ -44,8 +44,10 @@ public class FluentCameraController : MonoBehaviour
         yDifference = Mathf.Abs(target.transform.position.y - gameObject.transform.position.y); //Výpočet rozdílu
         if (xDifference >= movementTreshold || yDifference >= movementTreshold) //Pokud je rozdíl větší než (-3;3)
         {
-            // A new Transition starts on every frame the offset stays over the threshold, so
-            // several can run at once. SwapTo stops the ones recorded here.
+            // A new Transition starts on every frame the offset stays over the threshold and
+            // replaces the ones recorded here, which SwapTo stops too.
+            runningTransitionCoroutines.ForEach(StopCoroutine);
+            runningTransitionCoroutines.Clear();
             runningTransitionCoroutines.Add(StartCoroutine(Transition())); //Přechod na novou pozici
         }
         
@@ -84,9 +86,12 @@ public class FluentCameraController : MonoBehaviour
             Camera.main.orthographicSize = Mathf.Lerp(currentZoom, targetZoom, t);
             yield return 0;
         }
-        // The first child must carry a DeathManager. Its collider is resized only after the zoom
-        // finishes.
-        transform.GetChild(0).GetComponent<DeathManager>().UpdateSize();
+        // The first child must carry a DeathManager, unless the camera has none, which Start warns
+        // of. Its collider is resized only after the zoom finishes.
+        if (deathCollider != null)
+        {
+            transform.GetChild(0).GetComponent<DeathManager>().UpdateSize();
+        }
     }
     public void ZoomIn()
     {
