@@ -43,7 +43,7 @@ public class GlowingOrb : MonoBehaviour
         if (glowLight == null)
         {
             Debug.LogError("Glowing orb doesn't have any light among it's children.");
-            glowLight = new Light();
+            glowLight = gameObject.AddComponent<Light>();
             glowLight.transform.position = gameObject.transform.position;
         }
 

@@ -245,8 +245,6 @@ public class Intro : LevelSetup
 
         text.enabled = true;
 
-        // The last lerp step can fall short of the target; the check below then leaves the text
-        // enabled.
         while (pointInTime <= duration)
         {
             textAlpha = Mathf.Lerp(from, to, (pointInTime / duration));
@@ -257,6 +255,8 @@ public class Intro : LevelSetup
 
             yield return 0;
         }
+        textAlpha = to;
+        text.color = new Color(text.color.r, text.color.g, text.color.b, textAlpha);
 
         if (Mathf.Approximately(0f, textAlpha))
         {

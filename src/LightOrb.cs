@@ -31,7 +31,7 @@ public class LightOrb : MonoBehaviour
         if (glowLight == null)
         {
             Debug.LogError("Light orb doesn't have any light among it's children.");
-            glowLight = new Light();
+            glowLight = gameObject.AddComponent<Light>();
             glowLight.transform.position = gameObject.transform.position;
         }
 

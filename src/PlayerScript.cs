@@ -149,7 +149,7 @@ public class PlayerScript : MonoBehaviour {
 
         // Regular checks
 
-        if (healthCount <= 0 && !DeathManager.deathManager.respawning)
+        if (healthCount <= 0 && DeathManager.deathManager != null && !DeathManager.deathManager.respawning)
         {
             DeathManager.deathManager.Die();
         }
@@ -326,6 +326,7 @@ public class PlayerScript : MonoBehaviour {
 
             yield return 0;
         }
+        light.intensity = to;
 
         if (!enable)
         {

@@ -100,6 +100,11 @@ public class ProjectileScript : MonoBehaviour {
     /// </summary>
     public IEnumerator FlashDestroy()
     {
+        // A second touch of the ground while the first flash runs starts nothing.
+        if (!move)
+        {
+            yield break;
+        }
         move = false;
         gameObject.tag = "Untagged";
         quiet = true;
