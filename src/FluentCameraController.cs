@@ -86,11 +86,11 @@ public class FluentCameraController : MonoBehaviour
             Camera.main.orthographicSize = Mathf.Lerp(currentZoom, targetZoom, t);
             yield return 0;
         }
-        // The first child must carry a DeathManager, unless the camera has none, which Start warns
-        // of. Its collider is resized only after the zoom finishes.
+        // A camera without a death collider, which Start warns of, has nothing to resize. The
+        // collider is resized only after the zoom finishes.
         if (deathCollider != null)
         {
-            transform.GetChild(0).GetComponent<DeathManager>().UpdateSize();
+            deathCollider.UpdateSize();
         }
     }
     public void ZoomIn()
