@@ -37,7 +37,7 @@ public class AbilityLinker : MonoBehaviour
     {
         // Needs an object tagged Player that carries a PlayerScript; LightCoeficient reads it
         // every frame while a cooldown runs.
-        player = ((GameObject)GameObject.FindWithTag("Player")).GetComponent<PlayerScript>();
+        player = GameObject.FindWithTag("Player").GetComponent<PlayerScript>();
         radialBar = FindObjectOfType<RadialBar>();
         // base command set
         setBaseCharacterAbilities();

@@ -65,7 +65,7 @@ public class BaseCharacterAbilities : VirtualAbilities
     /// </summary>
     public override void startFunction()
     {
-        player = ((GameObject)GameObject.FindWithTag("Player")).GetComponent<PlayerScript>();
+        player = GameObject.FindWithTag("Player").GetComponent<PlayerScript>();
         // component of the light source
         Light[] lights = player.transform.GetComponentsInChildren<Light>();
         foreach (Light light in lights)
@@ -115,7 +115,7 @@ public class BaseCharacterAbilities : VirtualAbilities
     public override void firstAbility()
     {
 
-        GameObject instance = Instantiate(projectile, gameObject.transform.position, Quaternion.identity) as GameObject;
+        GameObject instance = Instantiate(projectile, gameObject.transform.position, Quaternion.identity);
         ProjectileScript script = instance.GetComponent<ProjectileScript>();
         if (script == null)
         {

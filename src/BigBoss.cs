@@ -236,7 +236,7 @@ public class BigBoss : MonoBehaviour
 		/* Called when boss is beaten. */
 	
 		
-		GameObject orbInstance = Instantiate(glowingOrb, transform.position, Quaternion.identity) as GameObject;
+		GameObject orbInstance = Instantiate(glowingOrb, transform.position, Quaternion.identity);
 		orbInstance.GetComponent<GlowingOrb>().SetShapeIndex(2);
 		orbInstance.SendMessage("SetTarget", glowingOrbPosition);
 		
@@ -247,7 +247,7 @@ public class BigBoss : MonoBehaviour
 		//animation
 		if (bigBossDestructionEffect != null)
 		{
-			GameObject instance = (GameObject) Instantiate(bigBossDestructionEffect, transform.position, transform.rotation);
+			GameObject instance = Instantiate(bigBossDestructionEffect, transform.position, transform.rotation);
 			Destroy(instance, 2.0f);
 			Destroy(gameObject);
 		}
@@ -277,7 +277,7 @@ public class BigBoss : MonoBehaviour
 	private void crateShot()
 	{
 		/* instancing shot, and setting it to target the player */
-		GameObject instance = (GameObject) Instantiate(projectile, transform.position, Quaternion.identity);
+		GameObject instance = Instantiate(projectile, transform.position, Quaternion.identity);
 		ProjectileScript script = instance.GetComponent<ProjectileScript>();
 		if (script == null)
 			script = instance.AddComponent<ProjectileScript>();
@@ -312,10 +312,10 @@ public class BigBoss : MonoBehaviour
 			Collider2D[] collidersRight = Physics2D.OverlapBoxAll(new Vector2(position.x - i * 1, position.y - 1), new Vector2(1, 1), 0);
 			if (smoke != null)
 			{
-				GameObject instanceLeft = (GameObject) Instantiate(smoke, new Vector3(position.x + i * 1, position.y - 1, position.z), rotation);
+				GameObject instanceLeft = Instantiate(smoke, new Vector3(position.x + i * 1, position.y - 1, position.z), rotation);
 				instanceLeft.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
 				Destroy(instanceLeft.gameObject, 1.5f);
-				GameObject instanceRight = (GameObject) Instantiate(smoke, new Vector3(position.x - i * 1, position.y - 1, position.z), rotation);
+				GameObject instanceRight = Instantiate(smoke, new Vector3(position.x - i * 1, position.y - 1, position.z), rotation);
 				instanceRight.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
 				Destroy(instanceRight.gameObject, 1.5f);
 			}

@@ -146,10 +146,10 @@ public class BigCharacter : VirtualAbilities
             // vytvoreni smoke efektu
             if (smoke != null)
             {
-                GameObject instanceLeft = Instantiate(smoke, new Vector3(position.x + i * 1.0f, position.y - 1.0f, position.z), rotation) as GameObject;
+                GameObject instanceLeft = Instantiate(smoke, new Vector3(position.x + i * 1.0f, position.y - 1.0f, position.z), rotation);
                 instanceLeft.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
                 Destroy(instanceLeft.gameObject, 1.5f);
-                GameObject instanceRight = Instantiate(smoke, new Vector3(position.x - i * 1.0f, position.y - 1.0f, position.z), rotation) as GameObject;
+                GameObject instanceRight = Instantiate(smoke, new Vector3(position.x - i * 1.0f, position.y - 1.0f, position.z), rotation);
                 instanceRight.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
                 Destroy(instanceRight.gameObject, 1.5f);
             }

@@ -7,7 +7,7 @@ public class Clickspawn : MonoBehaviour {
 	void Update () {
 		if (Input.GetMouseButtonDown (0)) {
 			// A z of 10 sets how deep the click point is projected from the screen into the world.
-			GameObject fabbrik = Instantiate (Brick, Camera.main.ScreenToWorldPoint (Input.mousePosition + new Vector3 (0, 0, 10)), Brick.transform.rotation) as GameObject;
+			GameObject fabbrik = Instantiate (Brick, Camera.main.ScreenToWorldPoint (Input.mousePosition + new Vector3 (0, 0, 10)), Brick.transform.rotation);
 			
 			fabbrik.transform.Rotate (0f, 0f, Random.Range (0, 0));
 			// Width varies from 0.4 to 0.8 and height is 0.24; mass is area times 5, so 0.48 to

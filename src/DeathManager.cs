@@ -82,13 +82,13 @@ public class DeathManager : MonoBehaviour
         // The player is hidden first. Copies of its two lights are then parented to the effect, so
         // the light stays at the death spot until the effect is destroyed.
         player.SetActive(false);
-        GameObject particles = Instantiate(deathEffect, player.transform.position, Quaternion.identity) as GameObject;
+        GameObject particles = Instantiate(deathEffect, player.transform.position, Quaternion.identity);
 
         GameObject playerLightORI = player.transform.Find("PlayerLight").gameObject;
         GameObject groundLightORI = player.transform.Find("GroundLight").gameObject;
-        GameObject playerLightNEW = Instantiate(playerLightORI, new Vector3(particles.transform.position.x, particles.transform.position.y, playerLightORI.transform.position.z), Quaternion.identity) as GameObject;
+        GameObject playerLightNEW = Instantiate(playerLightORI, new Vector3(particles.transform.position.x, particles.transform.position.y, playerLightORI.transform.position.z), Quaternion.identity);
         playerLightNEW.transform.SetParent(particles.transform);
-        GameObject groundLightNEW = Instantiate(groundLightORI, new Vector3(particles.transform.position.x, particles.transform.position.y, groundLightORI.transform.position.z), Quaternion.identity) as GameObject;
+        GameObject groundLightNEW = Instantiate(groundLightORI, new Vector3(particles.transform.position.x, particles.transform.position.y, groundLightORI.transform.position.z), Quaternion.identity);
         groundLightNEW.transform.SetParent(particles.transform);
 
         yield return new WaitForSeconds(respawnDelay);

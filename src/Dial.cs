@@ -79,7 +79,7 @@ public class Dial : MonoBehaviour {
         for (int i = 0; i < numObjects; i++)
         {
             Vector3 pos = EvenCircle(center, radius, i);
-            GameObject button = Instantiate(dialButtonPrefab, pos, Quaternion.identity) as GameObject;
+            GameObject button = Instantiate(dialButtonPrefab, pos, Quaternion.identity);
             button.transform.localScale = maxScale;
             // Parenting after Instantiate lets the buttons rotate with the dial in MouseHighligh.
             button.transform.parent = gameObject.transform;

@@ -144,7 +144,7 @@ public class GlowingOrb : MonoBehaviour
             Destroy(gameObject, 0.5f);
             // Viewport runs from (0,0) bottom left to (1,1) top right; z is dropped by the
             // conversion to Vector2.
-            Vector2 relativePos = Camera.main.WorldToViewportPoint(new Vector3(transform.position.x, transform.position.y, transform.position.z));
+            Vector2 relativePos = Camera.main.WorldToViewportPoint(transform.position);
             Camera.main.gameObject.AddComponent<RippleEffect>().screenViewportPosition = relativePos;
         }
     }

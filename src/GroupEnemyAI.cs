@@ -34,13 +34,12 @@ public class GroupEnemyAI : MonoBehaviour {
 	void Start () {
 		numberOfEnemiesCanSeePlayer = 0;
 		numberOfEnemies = startNumberOfEnemies;
-		GroupEnemyAI script=transform.GetComponent<GroupEnemyAI>();
 		// Arrays are fixed at the starting count; slots are never reused, so killed enemies stay
 		// as dead entries.
 		enemies = new GameObject[numberOfEnemies];
 		enemieAlive = new bool[numberOfEnemies];
 		if (gameObject != null) {
-						StartCoroutine (createEnemies (numberOfEnemies ,script));
+						StartCoroutine (createEnemies (numberOfEnemies ,this));
 				}
 	}
 
@@ -52,7 +51,7 @@ public class GroupEnemyAI : MonoBehaviour {
 			enemieAlive[i] = true;
 			// Spawn x is uniform within ±maxDistance of the group centre; y and z match the group
 			// object.
-			enemies[i] = (GameObject)Instantiate(enemyPrefab, new Vector3(Random.value * maxDistance * 2 - maxDistance + this.transform.position.x,this.transform.position.y, this.transform.position.z), Quaternion.identity);
+			enemies[i] = Instantiate(enemyPrefab, new Vector3(Random.value * maxDistance * 2 - maxDistance + this.transform.position.x,this.transform.position.y, this.transform.position.z), Quaternion.identity);
 			PersonInGroupAI personAI = enemies[i].GetComponent<PersonInGroupAI>();
 			personAI.groupEmenyAI = thisScritp;
 			personAI.maxDistance = maxDistance;

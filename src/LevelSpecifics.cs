@@ -45,7 +45,7 @@ public class LevelSpecifics : MonoBehaviour
         dial = player.transform.GetComponentInChildren<Dial>();
 
         // Scenes where the player has no Dial skip the wait below.
-        StartCoroutine(AfterLevelLoads(dial != null ? true : false));
+        StartCoroutine(AfterLevelLoads(dial != null));
     }
 
     IEnumerator AfterLevelLoads(bool levelHasPlayer = true)

@@ -155,7 +155,7 @@ public class LightCatcher : MonoBehaviour
 		
 		AudioSource.PlayClipAtPoint(drowningSound, Camera.main.transform.position);
 		animator.Play("LightCatcher_runForward");
-		GameObject orbInstance = Instantiate(glowingOrb, transform.position, Quaternion.identity) as GameObject;
+		GameObject orbInstance = Instantiate(glowingOrb, transform.position, Quaternion.identity);
 		orbInstance.GetComponent<GlowingOrb>().SetShapeIndex(3);
 		orbInstance.SendMessage("SetTarget", glowingOrbPosition);
 		

@@ -55,9 +55,9 @@ public class Shagra : MonoBehaviour
         state = States.Idle;
         player = GameObject.FindGameObjectWithTag("Player");
         glowingOrb = Resources.Load("Prefabs/Glowing orb") as GameObject;
-        animator = gameObject.GetComponent(typeof(Animator)) as Animator;
-        rbody = gameObject.GetComponent<Rigidbody2D>() as Rigidbody2D;
-        harmful = gameObject.GetComponent<HarmPlayer>() as HarmPlayer;
+        animator = gameObject.GetComponent<Animator>();
+        rbody = gameObject.GetComponent<Rigidbody2D>();
+        harmful = gameObject.GetComponent<HarmPlayer>();
         harmful.enabled = false;
         glowingOrbPosition = transform.FindChild("Glowing orb position").position;
     }
@@ -168,7 +168,7 @@ public class Shagra : MonoBehaviour
         state = States.Drown;
         AudioSource.PlayClipAtPoint(drowningSound, Camera.main.transform.position);
         animator.Play("Shagra_run");
-        GameObject glowing_orb = Instantiate(glowingOrb, transform.position, Quaternion.identity) as GameObject;
+        GameObject glowing_orb = Instantiate(glowingOrb, transform.position, Quaternion.identity);
         glowing_orb.GetComponent<GlowingOrb>().SetShapeIndex(1);
         glowing_orb.SendMessage("SetTarget", glowingOrbPosition);
         // Destruction waits for the current animation clip's length so the run animation plays

@@ -78,7 +78,7 @@ public class ShooterEnemy : MonoBehaviour {
 
 	void fire(){
 		
-		GameObject bullet = ((GameObject)Instantiate (projectile, transform.position, Quaternion.identity));
+		GameObject bullet = Instantiate (projectile, transform.position, Quaternion.identity);
 		ProjectileScript proj = bullet.GetComponent<ProjectileScript> ();
 		if(proj == null)
 		{

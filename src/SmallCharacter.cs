@@ -37,7 +37,7 @@ public class SmallCharacter : VirtualAbilities {
 		// loads shield prefab
 		GameObject shieldResources = Resources.Load ("Prefabs/Shield") as GameObject;
 		// creates shield object
-		shield = Instantiate (shieldResources, gameObject.transform.position, Quaternion.identity, gameObject.transform) as GameObject;
+		shield = Instantiate (shieldResources, gameObject.transform.position, Quaternion.identity, gameObject.transform);
 		// sets shield to not active
 		shield.SetActive (false);
 	}

@@ -69,7 +69,7 @@ public class SpeedCharacter : VirtualAbilities
         }
 
         GameObject effect = Resources.Load("Prefabs/BlinkReadyParticleSystem") as GameObject;
-        blinkReadyEffect = Instantiate(effect, gameObject.transform.position, Quaternion.identity, this.transform) as GameObject;
+        blinkReadyEffect = Instantiate(effect, gameObject.transform.position, Quaternion.identity, this.transform);
         blinkReadyEffect.transform.localPosition = effect.transform.localPosition;
         blinkReadyEffect.SetActive(true);
     }

@@ -333,13 +333,13 @@ namespace UnityEngine
             GameObject source = (GameObject)(Object)original;
             return (T)(Object)Engine.Copy(source, source.transform.position, source.transform.rotation, null);
         }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return Engine.Copy((GameObject)original, position, rotation, null);
+            return (T)(Object)Engine.Copy((GameObject)(Object)original, position, rotation, null);
         }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            return Engine.Copy((GameObject)original, position, rotation, parent);
+            return (T)(Object)Engine.Copy((GameObject)(Object)original, position, rotation, parent);
         }
 
         public static T FindObjectOfType<T>() where T : Object
