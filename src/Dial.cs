@@ -81,7 +81,7 @@ public class Dial : MonoBehaviour {
             Vector3 pos = EvenCircle(center, radius, i);
             GameObject button = Instantiate(dialButtonPrefab, pos, Quaternion.identity);
             button.transform.localScale = maxScale;
-            // Parenting after Instantiate lets the buttons rotate with the dial in MouseHighligh.
+            // Parenting after Instantiate lets the buttons rotate with the dial in MouseHighlight.
             button.transform.parent = gameObject.transform;
 
             dialButtons.Add(button);
@@ -153,7 +153,7 @@ public class Dial : MonoBehaviour {
     private void Update()
     {
         gameObject.transform.position = new Vector3(gameObject.transform.parent.position.x, gameObject.transform.parent.position.y, -5);
-        MouseHighligh();
+        MouseHighlight();
 
         // Releasing Q or the left mouse button closes the dial and applies the topmost choice.
         if (Input.GetKeyUp("q") || Input.GetMouseButtonUp(0))
@@ -189,7 +189,7 @@ public class Dial : MonoBehaviour {
     /// hovered; its sprites switch to hover while the previous hover returns to empty, or to
     /// selected if it holds the current shape.
     /// </summary>
-    void MouseHighligh()
+    void MouseHighlight()
     {
 
         GameObject best = GetHighest(dialButtons);

@@ -33,7 +33,7 @@ public class FadeScreen : MonoBehaviour
     private Texture2D fadeTexture;
 
     private GUIStyle guiStyle;
-    private GUIStyle guiStyle2;
+    private GUIStyle guiInfoStyle;
     private Font guiFont;
 
     // Static instance of this class.
@@ -97,8 +97,8 @@ public class FadeScreen : MonoBehaviour
         guiStyle.fontSize = Screen.height / 7;
         guiStyle.alignment = TextAnchor.MiddleCenter;
 
-        guiStyle2 = new GUIStyle(guiStyle);
-        guiStyle2.fontSize = Screen.height / 30;
+        guiInfoStyle = new GUIStyle(guiStyle);
+        guiInfoStyle.fontSize = Screen.height / 30;
 
         // Both flags at once: at the dark end this becomes an out-and-in, otherwise both are
         // cleared and the out-and-in restarts the fade out below.
@@ -218,7 +218,7 @@ public class FadeScreen : MonoBehaviour
                 pauseText, guiStyle);
 
             GUI.Label(new Rect(0, 0, Screen.width, Screen.height + (Screen.height / 6)),
-                pauseInfoText, guiStyle2);
+                pauseInfoText, guiInfoStyle);
         }
 
         GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, alpha);

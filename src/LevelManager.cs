@@ -15,7 +15,7 @@ public class LevelManager : MonoBehaviour
     public const string levelKey = "Level";
     public const string lightCountKey = "LightCount";
 
-    private const string dialButtonKey_ = "EnabledDialButton";
+    private const string dialButtonKey = "EnabledDialButton";
 
     private const string respawnKeyX = "RespawnPositionX";
     private const string respawnKeyY = "RespawnPositionY";
@@ -256,19 +256,19 @@ public class LevelManager : MonoBehaviour
             GUI.Label(new Rect(30f, 110f, 140f, 30f), text, style);
 
 
-            text = "Dial0: " + PlayerPrefs.GetInt(dialButtonKey_ + "0").ToString();
+            text = "Dial0: " + PlayerPrefs.GetInt(dialButtonKey + "0").ToString();
 
             GUI.Label(new Rect(30f, 130f, 140f, 30f), text, style);
 
-            text = "Dial1: " + PlayerPrefs.GetInt(dialButtonKey_ + "1").ToString();
+            text = "Dial1: " + PlayerPrefs.GetInt(dialButtonKey + "1").ToString();
 
             GUI.Label(new Rect(30f, 150f, 140f, 30f), text, style);
 
-            text = "Dial2: " + PlayerPrefs.GetInt(dialButtonKey_ + "2").ToString();
+            text = "Dial2: " + PlayerPrefs.GetInt(dialButtonKey + "2").ToString();
 
             GUI.Label(new Rect(30f, 170f, 140f, 30f), text, style);
 
-            text = "Dial3: " + PlayerPrefs.GetInt(dialButtonKey_ + "3").ToString();
+            text = "Dial3: " + PlayerPrefs.GetInt(dialButtonKey + "3").ToString();
 
             GUI.Label(new Rect(30f, 190f, 140f, 30f), text, style);
 
@@ -346,7 +346,7 @@ public class LevelManager : MonoBehaviour
 
         for (int i = 0; i < Dial.dialButtons.Count; i++)
         {
-            string keyName = dialButtonKey_ + i;
+            string keyName = dialButtonKey + i;
 
             if (PlayerPrefs.GetInt(keyName) != 0)
             {
@@ -409,7 +409,7 @@ public class LevelManager : MonoBehaviour
 
         for (int i = 0; i < enabledButtons.Length; i++)
         {
-            string keyName = dialButtonKey_ + i;
+            string keyName = dialButtonKey + i;
 
             if (enabledButtons[i])
             {

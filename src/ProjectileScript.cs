@@ -135,15 +135,15 @@ public class ProjectileScript : MonoBehaviour {
 
     public void setCoulour(bool isEnemy)
     {
-        ParticleSystem poatel = transform.GetComponentInChildren<ParticleSystem>();
-        if (poatel != null)
+        ParticleSystem particles = transform.GetComponentInChildren<ParticleSystem>();
+        if (particles != null)
         {
             if (isEnemy)
             {
-                poatel.startColor = Color.red;
+                particles.startColor = Color.red;
             }else
             {
-                poatel.startColor = new Color(161 / 255f, 205 / 255f, 247 / 255f);
+                particles.startColor = new Color(161 / 255f, 205 / 255f, 247 / 255f);
             }
         }
     }

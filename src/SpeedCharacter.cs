@@ -31,7 +31,7 @@ public class SpeedCharacter : VirtualAbilities
     List<GameObject> activeBoltsObj;
     List<GameObject> inactiveBoltsObj;
 
-    GameObject p;
+    GameObject poolHolder;
 
     GameObject blinkReadyEffect;
 
@@ -51,21 +51,21 @@ public class SpeedCharacter : VirtualAbilities
         inactiveBoltsObj = new List<GameObject>();
 
         // create parent for bolt pool
-        p = new GameObject("LightingPoolHolder");
+        poolHolder = new GameObject("LightingPoolHolder");
         // The bolts live under this holder on the player, so destroying it in endFunction also
         // destroys every pooled bolt.
-        p.transform.parent = playerScript.transform;
-        p.transform.SetAsLastSibling();
+        poolHolder.transform.parent = playerScript.transform;
+        poolHolder.transform.SetAsLastSibling();
         
         // instantiate and store in inactive
         for (int i = 0; i < maxBolts; i++)
         {
-            GameObject newBogObj = GameObject.Instantiate(boltPrefab);
-            newBogObj.transform.parent = p.transform;
+            GameObject newBoltObj = GameObject.Instantiate(boltPrefab);
+            newBoltObj.transform.parent = poolHolder.transform;
             // initialize with 10 segments
-            newBogObj.GetComponent<LightningBolt>().Initialize(10);
-            newBogObj.SetActive(false);
-            inactiveBoltsObj.Add(newBogObj);
+            newBoltObj.GetComponent<LightningBolt>().Initialize(10);
+            newBoltObj.SetActive(false);
+            inactiveBoltsObj.Add(newBoltObj);
         }
 
         GameObject effect = Resources.Load("Prefabs/BlinkReadyParticleSystem") as GameObject;
@@ -115,7 +115,7 @@ public class SpeedCharacter : VirtualAbilities
         playerScript.moveSpeed -= pasive_speed_boost;
         activeBoltsObj.Clear();
         inactiveBoltsObj.Clear();
-        Destroy(p);
+        Destroy(poolHolder);
         Destroy(blinkReadyEffect);
     }
 
@@ -137,10 +137,10 @@ public class SpeedCharacter : VirtualAbilities
         // mouse world position
         Vector3 mouse_pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         // if the distance between mouse position and character position is lower than max blink distance
-        float distaH = Vector2.Distance(new Vector2(mouse_pos.x, mouse_pos.y), new Vector2(transform.position.x, transform.position.y));
+        float mouse_distance = Vector2.Distance(new Vector2(mouse_pos.x, mouse_pos.y), new Vector2(transform.position.x, transform.position.y));
         
         // Distance is measured in the XY plane only; the player's z is kept.
-        if (distaH < max_blink_distance)
+        if (mouse_distance < max_blink_distance)
         {
             // set destination to mouse position
             transform.position = new Vector3(mouse_pos.x, mouse_pos.y, transform.position.z);
@@ -172,7 +172,7 @@ public class SpeedCharacter : VirtualAbilities
             // Three parallel bolts, a fifth of the sprite height apart: for a sprite 1 unit tall
             // they sit at +0.2, 0 and -0.2. Out of range, they end max_blink_distance from the
             // start, toward the mouse.
-            if (distaH < max_blink_distance)
+            if (mouse_distance < max_blink_distance)
             {
                 CreatePooledBolt(orig_pos + (height * Vector3.up), final_pos + (height * Vector3.up), Color.white, 1.0f);
                 CreatePooledBolt(orig_pos, final_pos, Color.white, 1.0f);
