@@ -173,7 +173,7 @@ public class BigBoss : MonoBehaviour
 						transform.localScale = new Vector3(startBaseScale.x + 0.05f * buletsAbsorbed, startBaseScale.y + 0.05f * buletsAbsorbed, startBaseScale.z + 0.05f * buletsAbsorbed);
 					}
 				}
-				crateShot();
+				createShot();
 			}
 			shotingTimer = 0.0f;
 		}
@@ -259,7 +259,7 @@ public class BigBoss : MonoBehaviour
 		/* realising some bulets asyncroniosly */
 		for (int i = 0; i < numberReleased; i++)
 		{
-			crateShot();
+			createShot();
 			// Shots come out 0 to 0.1 seconds apart.
 			float randomWait = Random.value * 0.1f;
 			yield return new WaitForSeconds(randomWait);
@@ -274,7 +274,7 @@ public class BigBoss : MonoBehaviour
 	}
 
 
-	private void crateShot()
+	private void createShot()
 	{
 		/* instancing shot, and setting it to target the player */
 		GameObject instance = Instantiate(projectile, transform.position, Quaternion.identity);
@@ -308,31 +308,31 @@ public class BigBoss : MonoBehaviour
 		// There are four pulses per side, at 1 to 4 units out and 1 unit down, 0.3 seconds apart.
 		for (int i = 1; i < 5; i++)
 		{
-			Collider2D[] collidersLeft = Physics2D.OverlapBoxAll(new Vector2(position.x + i * 1, position.y - 1), new Vector2(1, 1), 0);
-			Collider2D[] collidersRight = Physics2D.OverlapBoxAll(new Vector2(position.x - i * 1, position.y - 1), new Vector2(1, 1), 0);
+			Collider2D[] collidersRight = Physics2D.OverlapBoxAll(new Vector2(position.x + i * 1, position.y - 1), new Vector2(1, 1), 0);
+			Collider2D[] collidersLeft = Physics2D.OverlapBoxAll(new Vector2(position.x - i * 1, position.y - 1), new Vector2(1, 1), 0);
 			if (smoke != null)
 			{
-				GameObject instanceLeft = Instantiate(smoke, new Vector3(position.x + i * 1, position.y - 1, position.z), rotation);
-				instanceLeft.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
-				Destroy(instanceLeft.gameObject, 1.5f);
-				GameObject instanceRight = Instantiate(smoke, new Vector3(position.x - i * 1, position.y - 1, position.z), rotation);
+				GameObject instanceRight = Instantiate(smoke, new Vector3(position.x + i * 1, position.y - 1, position.z), rotation);
 				instanceRight.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
 				Destroy(instanceRight.gameObject, 1.5f);
-			}
-			for (int j = 0; j < collidersLeft.Length; j++)
-			{
-				if (collidersLeft[j].gameObject.tag == "Player")
-				{
-					PlayerScript playerScript = collidersLeft[j].GetComponent<PlayerScript>();
-					// A player caught by both boxes in the same pulse is hit twice.
-					playerScript.HarmPlayer(2);
-				}
+				GameObject instanceLeft = Instantiate(smoke, new Vector3(position.x - i * 1, position.y - 1, position.z), rotation);
+				instanceLeft.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
+				Destroy(instanceLeft.gameObject, 1.5f);
 			}
 			for (int j = 0; j < collidersRight.Length; j++)
 			{
 				if (collidersRight[j].gameObject.tag == "Player")
 				{
 					PlayerScript playerScript = collidersRight[j].GetComponent<PlayerScript>();
+					// A player caught by both boxes in the same pulse is hit twice.
+					playerScript.HarmPlayer(2);
+				}
+			}
+			for (int j = 0; j < collidersLeft.Length; j++)
+			{
+				if (collidersLeft[j].gameObject.tag == "Player")
+				{
+					PlayerScript playerScript = collidersLeft[j].GetComponent<PlayerScript>();
 					playerScript.HarmPlayer(2);
 				}
 			}

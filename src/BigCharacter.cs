@@ -14,7 +14,7 @@ public class BigCharacter : VirtualAbilities
     private PlayerScript playerScript;
 
     // coeficient of the scale, how big it will be
-    private static float shrinking_coeficient = 1.5f;
+    private static float growing_coeficient = 1.5f;
 
     // coeficient of the speed decrease
     private static float speed_decrease = 0.8f;
@@ -48,7 +48,7 @@ public class BigCharacter : VirtualAbilities
         saved_health_max = playerScript.maxHealth;
 
         // creates a newscale and scales the player
-        Vector3 newScale = new Vector3(saved_scale.x * shrinking_coeficient, saved_scale.y * shrinking_coeficient, saved_scale.z);
+        Vector3 newScale = new Vector3(saved_scale.x * growing_coeficient, saved_scale.y * growing_coeficient, saved_scale.z);
         // Grows upward. With localScale.y going from 1 to 1.5, the body shifts up by (1.5 - 1) / 2 =
         // 0.25.
         ScaleOnlyThis(newScale, Vector3.up);
@@ -141,32 +141,32 @@ public class BigCharacter : VirtualAbilities
         {
             // For i from 1 to 4, one 1x1 box is tested on each side, one unit below the player and
             // i units out, so the wave reaches four units.
-            Collider2D[] collidersLeft = Physics2D.OverlapBoxAll(new Vector2(position.x + i * 1.0f, position.y - 1.0f), new Vector2(1.0f, 1.0f), 0.0f);
-            Collider2D[] collidersRight = Physics2D.OverlapBoxAll(new Vector2(position.x - i * 1.0f, position.y - 1.0f), new Vector2(1.0f, 1.0f), 0.0f);
+            Collider2D[] collidersRight = Physics2D.OverlapBoxAll(new Vector2(position.x + i * 1.0f, position.y - 1.0f), new Vector2(1.0f, 1.0f), 0.0f);
+            Collider2D[] collidersLeft = Physics2D.OverlapBoxAll(new Vector2(position.x - i * 1.0f, position.y - 1.0f), new Vector2(1.0f, 1.0f), 0.0f);
             // vytvoreni smoke efektu
             if (smoke != null)
             {
-                GameObject instanceLeft = Instantiate(smoke, new Vector3(position.x + i * 1.0f, position.y - 1.0f, position.z), rotation);
-                instanceLeft.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
-                Destroy(instanceLeft.gameObject, 1.5f);
-                GameObject instanceRight = Instantiate(smoke, new Vector3(position.x - i * 1.0f, position.y - 1.0f, position.z), rotation);
+                GameObject instanceRight = Instantiate(smoke, new Vector3(position.x + i * 1.0f, position.y - 1.0f, position.z), rotation);
                 instanceRight.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
                 Destroy(instanceRight.gameObject, 1.5f);
+                GameObject instanceLeft = Instantiate(smoke, new Vector3(position.x - i * 1.0f, position.y - 1.0f, position.z), rotation);
+                instanceLeft.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
+                Destroy(instanceLeft.gameObject, 1.5f);
             }
             // najde vsechny kameny v oblasti a ty znici
-            for (int j = 0; j < collidersLeft.Length; j++)
-            {
-                // Only objects tagged Rock are destroyed; anything else in the box is left alone.
-                if (collidersLeft[j].gameObject.tag == "Rock")
-                {
-                    Destroy(collidersLeft[j].gameObject);
-                }
-            }
             for (int j = 0; j < collidersRight.Length; j++)
             {
+                // Only objects tagged Rock are destroyed; anything else in the box is left alone.
                 if (collidersRight[j].gameObject.tag == "Rock")
                 {
                     Destroy(collidersRight[j].gameObject);
+                }
+            }
+            for (int j = 0; j < collidersLeft.Length; j++)
+            {
+                if (collidersLeft[j].gameObject.tag == "Rock")
+                {
+                    Destroy(collidersLeft[j].gameObject);
                 }
             }
             // waiting for animation to hit the earth
