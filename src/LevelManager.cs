@@ -141,7 +141,7 @@ public class LevelManager : MonoBehaviour
 
         PlayerPrefs.DeleteAll();
 
-        PlayerPrefs.SetString("Language", currentLanguage.ToString());
+        PlayerPrefs.SetString(TextManager.languageKey, currentLanguage.ToString());
 
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex + 2);
     }
@@ -251,7 +251,7 @@ public class LevelManager : MonoBehaviour
 
             GUI.Label(new Rect(30f, 90f, 140f, 30f), text, style);
 
-            text = "Language: " + PlayerPrefs.GetString("Language");
+            text = "Language: " + PlayerPrefs.GetString(TextManager.languageKey);
 
             GUI.Label(new Rect(30f, 110f, 140f, 30f), text, style);
 

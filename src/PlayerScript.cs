@@ -385,7 +385,7 @@ public class PlayerScript : MonoBehaviour {
         }
 
         lightCount = Mathf.Clamp(lightCount + light, 0, maxLight);
-        PlayerPrefs.SetInt("LightCount", lightCount);
+        PlayerPrefs.SetInt(LevelManager.lightCountKey, lightCount);
 
         radialBar.UpdateLightMeter();
     }
